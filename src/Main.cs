@@ -297,9 +297,12 @@ namespace Grand_Theft_Smugglers
                             // trip always starts from far away.
                             if (!dwclose)
                             {
-                                // Nothing here checks whether a delivery is already running; a
-                                // second acceptance overwrites mission and leaves the earlier blip
-                                // on the map.
+                                // A delivery accepted while another runs replaces it, so the
+                                // earlier blip is taken off the map first.
+                                if (ISmission)
+                                {
+                                    mission.Remove();
+                                }
                                 ISmission = true;
                                 UI.Notify("~g~ll Take It");
                                 Game.Player.WantedLevel = 3;
@@ -316,6 +319,10 @@ namespace Grand_Theft_Smugglers
                         {
                             if (!stclose)
                             {
+                                if (ISmission)
+                                {
+                                    mission.Remove();
+                                }
                                 ISmission = true;
                                 UI.Notify("~g~ll Take It");
                                 Game.Player.WantedLevel = 3;
@@ -332,6 +339,10 @@ namespace Grand_Theft_Smugglers
                         {
                             if (!obisiclose)
                             {
+                                if (ISmission)
+                                {
+                                    mission.Remove();
+                                }
                                 ISmission = true;
                                 UI.Notify("~g~ll Take It");
                                 Game.Player.WantedLevel = 3;
