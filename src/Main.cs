@@ -26,7 +26,7 @@ namespace Grand_Theft_Smugglers
         private UIMenu inv;
         private bool dwclose;
         private bool stclose;
-        private bool obisiclose;
+        private bool paletclose;
 
         public Main()
         {
@@ -165,11 +165,11 @@ namespace Grand_Theft_Smugglers
 
                 if (Game.Player.Character.IsInRangeOf(paletblip.Position, 3000f))
                 {
-                    obisiclose = true;
+                    paletclose = true;
                 }
                 else
                 {
-                    obisiclose = false;
+                    paletclose = false;
                 }
             };
 
@@ -337,7 +337,7 @@ namespace Grand_Theft_Smugglers
                         }
                         if (listitem2.Index == 2)
                         {
-                            if (!obisiclose)
+                            if (!paletclose)
                             {
                                 if (ISmission)
                                 {
