@@ -40,8 +40,8 @@ namespace Grand_Theft_Smugglers
 
             // Display strings only; the prices actually charged and paid are the literals in the
             // select and payout handlers, so a price change must be made in all three places.
-            List<dynamic> l = new List<dynamic>() { "Alcohol-Vodka-Weskey-Beer 300$", "Weed 1000$", "Coce 2000$", "Meth 200$", "Opium 2000$" };
-            List<dynamic> m = new List<dynamic>() { "Downtown", "Strawberry", "Paleto Bay" };
+            List<dynamic> goods = new List<dynamic>() { "Alcohol-Vodka-Weskey-Beer 300$", "Weed 1000$", "Coce 2000$", "Meth 200$", "Opium 2000$" };
+            List<dynamic> destinations = new List<dynamic>() { "Downtown", "Strawberry", "Paleto Bay" };
             UIMenuItem alc = new UIMenuItem("Alcohol");
             UIMenuItem wee = new UIMenuItem("Weed");
             UIMenuItem coc = new UIMenuItem("Coce");
@@ -179,14 +179,14 @@ namespace Grand_Theft_Smugglers
             Interval = 1;
 
             // Starting index 2 preselects the third good in the list.
-            UIMenuListItem listitem = new UIMenuListItem("Buy", l, 2);
-            UIMenuListItem listitem2 = new UIMenuListItem("Offer Smuggle", m, 0);
+            UIMenuListItem buyitem = new UIMenuListItem("Buy", goods, 2);
+            UIMenuListItem smuggleitem = new UIMenuListItem("Offer Smuggle", destinations, 0);
 
             pool.Add(drugmenu);
             pool.Add(dealermenu);
             pool.Add(inv);
-            drugmenu.AddItem(listitem);
-            dealermenu.AddItem(listitem2);
+            drugmenu.AddItem(buyitem);
+            dealermenu.AddItem(smuggleitem);
             inv.AddItem(alc);
             inv.AddItem(wee);
             inv.AddItem(coc);
@@ -231,14 +231,14 @@ namespace Grand_Theft_Smugglers
 
             drugmenu.OnItemSelect += delegate (UIMenu sender, UIMenuItem item, int index)
             {
-                if (item == listitem)
+                if (item == buyitem)
                 {
                     // Each branch checks funds against its own price, and only the branch matching
                     // the selected index changes anything, so at most one unit is bought per
                     // selection. Too little money buys nothing without a message.
                     if (Game.Player.Money >= 300)
                     {
-                        if (listitem.Index == 0)
+                        if (buyitem.Index == 0)
                         {
                             alc.SetRightLabel(Convert.ToString(Convert.ToInt64(alc.RightLabel) + 1));
                             Game.Player.Money -= 300;
@@ -247,7 +247,7 @@ namespace Grand_Theft_Smugglers
 
                     if (Game.Player.Money >= 1000)
                     {
-                        if (listitem.Index == 1)
+                        if (buyitem.Index == 1)
                         {
                             wee.SetRightLabel(Convert.ToString(Convert.ToInt64(wee.RightLabel) + 1));
                             Game.Player.Money -= 1000;
@@ -256,7 +256,7 @@ namespace Grand_Theft_Smugglers
 
                     if (Game.Player.Money >= 2000)
                     {
-                        if (listitem.Index == 2)
+                        if (buyitem.Index == 2)
                         {
                             coc.SetRightLabel(Convert.ToString(Convert.ToInt64(coc.RightLabel) + 1));
                             Game.Player.Money -= 2000;
@@ -265,7 +265,7 @@ namespace Grand_Theft_Smugglers
 
                     if (Game.Player.Money >= 200)
                     {
-                        if (listitem.Index == 3)
+                        if (buyitem.Index == 3)
                         {
                             met.SetRightLabel(Convert.ToString(Convert.ToInt64(met.RightLabel) + 1));
                             Game.Player.Money -= 200;
@@ -274,7 +274,7 @@ namespace Grand_Theft_Smugglers
 
                     if (Game.Player.Money >= 2000)
                     {
-                        if (listitem.Index == 4)
+                        if (buyitem.Index == 4)
                         {
                             opi.SetRightLabel(Convert.ToString(Convert.ToInt64(opi.RightLabel) + 1));
                             Game.Player.Money -= 2000;
@@ -287,11 +287,11 @@ namespace Grand_Theft_Smugglers
             // level 3 and places a flashing, routed blip near the chosen dealer.
             dealermenu.OnItemSelect += async delegate (UIMenu sender, UIMenuItem item, int index)
             {
-                if (item == listitem2)
+                if (item == smuggleitem)
                 {
                     if (alc.RightLabel != "0" || wee.RightLabel != "0" || coc.RightLabel != "0" || met.RightLabel != "0" || opi.RightLabel != "0")
                     {
-                        if (listitem2.Index == 0)
+                        if (smuggleitem.Index == 0)
                         {
                             // Delivery is refused within 3000 units of the target dealer, so the
                             // trip always starts from far away.
@@ -315,7 +315,7 @@ namespace Grand_Theft_Smugglers
                                 UI.Notify("~r~You Are Too Close To This Dealer");
                             }
                         }
-                        if (listitem2.Index == 1)
+                        if (smuggleitem.Index == 1)
                         {
                             if (!stclose)
                             {
@@ -335,7 +335,7 @@ namespace Grand_Theft_Smugglers
                                 UI.Notify("~r~You Are Too Close To This Dealer");
                             }
                         }
-                        if (listitem2.Index == 2)
+                        if (smuggleitem.Index == 2)
                         {
                             if (!paletclose)
                             {
