@@ -73,7 +73,7 @@ namespace Grand_Theft_Smugglers
                 // player is out of range, which also closes it if opened another way.
                 if (downtownped.IsInRangeOf(Game.Player.Character.Position, 2f) || strawped.IsInRangeOf(Game.Player.Character.Position, 2f) || paletped.IsInRangeOf(Game.Player.Character.Position, 2f))
                 {
-                    if (!(drugmenu.Visible))
+                    if (!drugmenu.Visible)
                     {
                         drugmenu.Visible = true;
                     }
