@@ -16,7 +16,7 @@ namespace Grand_Theft_Smugglers
     /// </summary>
     public class Main : Script
     {
-        private Blip downtownblp;
+        private Blip downtownblip;
         private Blip strawblip;
         private Blip paletblip;
         private Blip mission;
@@ -145,7 +145,7 @@ namespace Grand_Theft_Smugglers
                 // The 3000 unit radius is what decides whether a delivery to that dealer is
                 // refused as too close. These blips are assigned later in the constructor, before
                 // any tick can run.
-                if (Game.Player.Character.IsInRangeOf(downtownblp.Position, 3000f))
+                if (Game.Player.Character.IsInRangeOf(downtownblip.Position, 3000f))
                 {
                     dwclose = true;
                 }
@@ -201,11 +201,11 @@ namespace Grand_Theft_Smugglers
             met.SetRightLabel("0");
             opi.SetRightLabel("0");
 
-            downtownblp = World.CreateBlip(new Vector3(-23.56845f, -1495.025f, 30.36211f));
-            downtownblp.Sprite = BlipSprite.Drugs;
-            downtownblp.Name = "Downtown Dealer";
+            downtownblip = World.CreateBlip(new Vector3(-23.56845f, -1495.025f, 30.36211f));
+            downtownblip.Sprite = BlipSprite.Drugs;
+            downtownblip.Name = "Downtown Dealer";
             // Short-range blips show on the minimap only when the player is nearby.
-            downtownblp.IsShortRange = true;
+            downtownblip.IsShortRange = true;
 
             strawblip = World.CreateBlip(new Vector3(1712.466f, 3844.689f, 35.093f));
             strawblip.Sprite = BlipSprite.Drugs;
